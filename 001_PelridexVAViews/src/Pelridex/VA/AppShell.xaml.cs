@@ -1,0 +1,10 @@
+namespace Pelridex.VA
+{
+    public partial class AppShell : Shell
+    {
+        public AppShell()
+        {
+            InitializeComponent();
+        }
+    }
+}
