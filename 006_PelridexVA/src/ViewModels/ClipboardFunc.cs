@@ -3,7 +3,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Pelridex.VA.Languages;
 using Pelridex.VA.Models;
-using Xamarin.Essentials;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 
 namespace Pelridex.VA.ViewModels
 {

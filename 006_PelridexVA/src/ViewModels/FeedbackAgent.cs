@@ -8,30 +8,30 @@ namespace Pelridex.VA.ViewModels
 {
     public class FeedbackAgent
     {
-        public static string ComposeDeviceInfo(IDeviceInfo info)
+        public static string ComposeDeviceInfo(IDeviceInfo info, IAppInfo appInfo, IDeviceInfoSpecial special)
         {
             var chartName = StaticConstants.ChartNames[Settings.Instance.SelectedChartIndex];
-            var s = $"[{info.PackageName} : {info.AppName} @{info.AppVersionName}] OS: {info.OSName} v {info.VersionName} Model: {info.Model} Model ID: {info.ModelIdentifier} Chart: {chartName}";
+            var s = $"[{appInfo.PackageName} : {appInfo.Name} @{appInfo.VersionString}] OS: {info.Platform} v {info.VersionString} Model: {special.Model} Model ID: {special.ModelIdentifier} Chart: {chartName}";
             return s;
         }
 
-        public static Task<bool> SomeoneDoesRating(IDeviceInfo deviceInfo)
+        public static Task<bool> SomeoneDoesRating(IDeviceInfo deviceInfo, IAppInfo appInfo, IDeviceInfoSpecial special)
         {
             var msg = new FeedbackMessage();
-            msg.Subject = "Someone does rating on " + deviceInfo.OSName + " for " + deviceInfo.PackageName + " : " + deviceInfo.AppName;
+            msg.Subject = "Someone does rating on " + deviceInfo.Platform + " for " + appInfo.PackageName + " : " + appInfo.Name;
             msg.Body = "Someone does rating";
-            msg.DeviceInfo = ComposeDeviceInfo(deviceInfo);
+            msg.DeviceInfo = ComposeDeviceInfo(deviceInfo, appInfo, special);
 
             return Notify(msg);
         }
 
-        public static Task<bool> SomeoneDoesIOS103Rating(IDeviceInfo deviceInfo)
+        public static Task<bool> SomeoneDoesIOS103Rating(IDeviceInfo deviceInfo, IAppInfo appInfo, IDeviceInfoSpecial special)
         {
             var feedback = new FeedbackMessage
             {
-                Subject = "Someone does rating with iOS 10.3 for " + deviceInfo.PackageName + " : " + deviceInfo.AppName,
+                Subject = "Someone does rating with iOS 10.3 for " + appInfo.PackageName + " : " + appInfo.Name,
                 Body = "Someone does rating",
-                DeviceInfo = ComposeDeviceInfo(deviceInfo)
+                DeviceInfo = ComposeDeviceInfo(deviceInfo, appInfo, special)
             };
             return Notify(feedback);
         }
@@ -40,7 +40,7 @@ namespace Pelridex.VA.ViewModels
         {
             try
             {
-                using (var client = new HttpClient() { BaseAddress = new Uri("https://api.example") })
+                using (var client = new HttpClient() { BaseAddress = new Uri(UrlConstants.ApiBaseUrl) })
                 {
                     var c = new Pelridex.VA.FeedbackService.Controllers.Client.Feedback(client);
                     await c.PostAsync(feedback);

@@ -369,7 +369,7 @@ namespace Pelridex.VA.ViewModels
             {
                 using (var client = new HttpClient
                 {
-                    BaseAddress = new Uri("https://service.example/")
+                    BaseAddress = new Uri(UrlConstants.ServiceBaseUrl)
                 })
                 {
                     var api = new IOSInfo(client, null);
@@ -394,7 +394,7 @@ namespace Pelridex.VA.ViewModels
             {
                 using (var client = new HttpClient
                 {
-                    BaseAddress = new Uri("https://service.example/")
+                    BaseAddress = new Uri(UrlConstants.ServiceBaseUrl)
                 })
                 {
                     var api = new IOSInfo(client, null);

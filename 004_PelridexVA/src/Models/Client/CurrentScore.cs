@@ -1,4 +1,4 @@
-namespace Pelridex.VA.Models.Client
+namespace Pelridex.VA.Models
 {
     /// <summary>
     /// Using Vaser Scoring System

@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelridex.VA.Models.Client
+namespace Pelridex.VA.Models
 {
     /// <summary>
     /// Using Vaser Scoring System
@@ -9,7 +9,7 @@ namespace Pelridex.VA.Models.Client
     {
         public DateTime Date { get; set; }
         /// <summary>
-        /// Left of Right eye score. True: Left, False: Right
+        /// Left or Right eye score. True: Right, False: Left
         /// </summary>
         public bool LR { get; set; }
     }

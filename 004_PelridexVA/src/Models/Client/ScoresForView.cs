@@ -1,4 +1,4 @@
-namespace Pelridex.VA.Models.Client
+namespace Pelridex.VA.Models
 {
     public class ScoresForView: ScoresOfEyes
     {

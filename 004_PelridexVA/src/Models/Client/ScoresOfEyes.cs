@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelridex.VA.Models.Client
+namespace Pelridex.VA.Models
 {
     public class ScoresOfEyes
     {

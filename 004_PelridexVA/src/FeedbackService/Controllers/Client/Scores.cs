@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 
 using Pelridex.Net.Http;
-using Pelridex.VA.Models.Client;
+using Pelridex.VA.Models;
 
 namespace Pelridex.VA.FeedbackService.Controllers.Client
 {

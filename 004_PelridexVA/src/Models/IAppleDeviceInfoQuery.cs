@@ -1,0 +1,7 @@
+namespace Pelridex.VA.Models
+{
+    public interface IAppleDeviceInfoQuery
+    {
+        string GetModelId();
+    }
+}
