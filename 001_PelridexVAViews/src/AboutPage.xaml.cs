@@ -19,7 +19,7 @@ public partial class AboutPage : ContentPage
 
     public AboutPage()
     {
-        this.On<iOS>().SetUseSafeArea(true);
+        this.On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>().SetUseSafeArea(true);
         InitializeComponent();
 
         viewModel = BindingContext as AboutViewModel;

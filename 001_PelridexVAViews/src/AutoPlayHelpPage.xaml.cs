@@ -7,7 +7,7 @@ namespace Pelridex.VA.Views;
 
 public partial class AutoPlayHelpPage : ContentPage
 {
-    public AutoPlayHelpPage(string mainContent, Action<bool> choiceCallback)
+    public AutoPlayHelpPage(string mainContent, Action<bool> choiceCallback = null)
     {
         MainHelpText = mainContent;
         ChoiceCallback = choiceCallback;

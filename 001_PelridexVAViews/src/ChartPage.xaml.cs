@@ -1,8 +1,10 @@
+using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Extensions;
 using Pelridex.VA.Models;
 using Pelridex.VA.ViewModels;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
+using Microsoft.Maui.Controls.Shapes;
 using PlatformView = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page;
 using PlatformPicker = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Picker;
 using UpdateMode = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.UpdateMode;
@@ -12,7 +14,7 @@ namespace Pelridex.VA.Views;
 /// <summary>
 /// Show letters one at a time for user to identify.
 /// </summary>
-public sealed partial class ChartPage : IDisposable, IChartPlayer
+public sealed partial class ChartPage : ContentPage, IDisposable, IChartPlayer
 {
     private readonly IBrightnessService brightnessService;
     private readonly ChartViewModel viewModel = null;
@@ -107,7 +109,10 @@ public sealed partial class ChartPage : IDisposable, IChartPlayer
             viewModel.EndUpdatingUI();
         }
         // Runs after EndUpdatingUI, so the help page opens on a fully updated chart.
-        await ShowMainHelpOnStartup().ConfigureAwait(true);
+        if (!await ShowMainHelpOnStartup().ConfigureAwait(true))
+        {
+            await AskForReview().ConfigureAwait(true);
+        }
     }
 
     async Task AskForReview()
@@ -417,5 +422,53 @@ public sealed partial class ChartPage : IDisposable, IChartPlayer
     }
 
 
+
+    private async void FloatingSettingsButtonClicked(object? sender, EventArgs e)
+    {
+        if (Settings.Instance.ScoresButtonEnabled || !Settings.Instance.Advanced)
+        {
+            if (Navigation.ModalStack.Where(x => x is SettingsPage).Any())
+            {
+                return;
+            }
+
+            await Navigation.PushModalAsync(new SettingsPage(viewModel.NotifySettingsChanged)).ConfigureAwait(true);
+        }
+        else if (!menuPageShown)
+        {
+            try
+            {
+                menuPageShown = true;
+                var menu = new MenuPage();
+                menu.Closed += (a, b) => menuPageShown = false;
+
+                var popupResult = await this.ShowPopupAsync<int>(menu).ConfigureAwait(true);
+                if (popupResult.WasDismissedByTappingOutsideOfPopup)
+                    return;
+
+                switch (popupResult.Result)
+                {
+                    case 0:
+                        break;
+                    case 1:
+                        await Navigation.PushModalAsync(new SettingsPage(viewModel.NotifySettingsChanged)).ConfigureAwait(true);
+                        break;
+                    case 2:
+                        await Navigation.PushModalAsync(new ScoresPage()).ConfigureAwait(true);
+                        break;
+                    case 3:
+                        await Navigation.PushModalAsync(new AboutPage()).ConfigureAwait(true);
+                        break;
+                    default:
+                        await DisplayAlert("Error", "Developer fix this.", "Close").ConfigureAwait(false);
+                        break;
+                }
+            }
+            finally
+            {
+                menuPageShown = false;
+            }
+        }
+    }
 
 }

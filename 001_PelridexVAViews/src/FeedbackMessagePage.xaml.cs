@@ -10,7 +10,7 @@ public partial class FeedbackMessagePage : ContentPage
 
 	public FeedbackMessagePage()
 	{
-		this.On<iOS>().SetUseSafeArea(true);
+		this.On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>().SetUseSafeArea(true);
 		InitializeComponent();
 
 		viewModel = (FeedbackMessageViewModel)BindingContext;

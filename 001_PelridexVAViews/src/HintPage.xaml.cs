@@ -2,17 +2,14 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
+using CommunityToolkit.Maui.Extensions;
+using CommunityToolkit.Maui.Views;
 using Pelridex.VA.Languages;
 
 namespace Pelridex.VA.Views
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class HintPage : PopupPage
+    public partial class HintPage : Popup
     {
         HintPage()
         {
@@ -36,10 +33,11 @@ namespace Pelridex.VA.Views
 
         public static async Task Display(string title, string content, string cancel, Action<bool> choiceCallback, Action helpCallback)
         {
-            if (PopupNavigation.Instance.PopupStack.Where(x => x is HintPage).Count() > 0)
+            var page = Application.Current.Windows[0].Page;
+            if (page.Navigation.ModalStack.OfType<ContentPage>().Where(x => x.Content is HintPage).Count() > 0)
                 return;
 
-            await PopupNavigation.Instance.PushAsync(new HintPage(title, content, cancel, choiceCallback, helpCallback), true);
+            await page.ShowPopupAsync(new HintPage(title, content, cancel, choiceCallback, helpCallback));
         }
 
         public string Caption { get; private set; }
@@ -54,17 +52,11 @@ namespace Pelridex.VA.Views
 
         public string NoMoreLabel => AppResources.DontShowHintAgain;
 
-        protected override bool OnBackButtonPressed()
-        {
-            return base.OnBackButtonPressed();
-
-        }
-
         async void OnClose(object sender, EventArgs e)
         {
             ChoiceCallback?.Invoke(this.NoMore);
 
-            await PopupNavigation.Instance.PopAsync(true);
+            await CloseAsync();
 
         }
 
@@ -73,7 +65,7 @@ namespace Pelridex.VA.Views
             if (Navigation.ModalStack.Where(x => x is MainHelpPage).Count() > 0)
                 return;
 
-            await PopupNavigation.Instance.PopAsync(true);
+            await CloseAsync();
 
             HelpCallback?.Invoke();
         }

@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui;
-using Pelridex.VA.FeedbackService.ClientApi;
 using Pelridex.VA.Languages;
 using Pelridex.VA.Models;
 using Pelridex.VA.ViewModels;
@@ -18,7 +17,7 @@ public partial class MainHelpPage : ContentPage
     public string MoreInfoLinkLabel => AppResources.MoreInfoLinkLabel;
     public string MoreInfoUrlHome => UrlConstants.GetFullUrl(string.Empty, AppResources.LangCode);
 
-    public MainHelpPage(ChartViewModel chartViewModel, Action<bool> choiceCallback)
+    public MainHelpPage(ChartViewModel chartViewModel, Action<bool> choiceCallback = null)
     {
         this.chartViewModel = chartViewModel;
         this.ChoiceCallback = choiceCallback;

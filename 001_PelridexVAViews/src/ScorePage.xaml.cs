@@ -13,7 +13,7 @@ namespace Pelridex.VA.Views
 		readonly ScoreViewModel viewModel;
 		public ScorePage(CurrentScore currentScore)
 		{
-				this.On<iOS>().SetUseSafeArea(true);
+				this.On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>().SetUseSafeArea(true);
 			InitializeComponent();
 			this.currentScore = currentScore;
 			viewModel = (ScoreViewModel)BindingContext;

@@ -12,7 +12,7 @@ namespace Pelridex.VA.Views
 
         public ScoresPage()
         {
-            On<iOS>().SetUseSafeArea(true);
+            On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>().SetUseSafeArea(true);
             InitializeComponent();
             var vm = (ViewModels.ScoresViewModel)BindingContext;
             viewModel = vm;

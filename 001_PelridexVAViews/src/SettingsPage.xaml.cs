@@ -11,10 +11,10 @@ public partial class SettingsPage : ContentPage
 
     public SettingsPage(Action callback)
     {
-        On<iOS>().SetUseSafeArea(true);
+        On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>().SetUseSafeArea(true);
         InitializeComponent();
 
-        if (Pelridex.VA.Models.Settings.Instance.ProductType != ProductType.Optotype)
+        if (Pelridex.VA.Models.Settings.Instance.ProductType != ProductTypes.Optotype)
         {
             SettingsTableView.Root[0].Remove(MultiOptotypeViewCell);
         }

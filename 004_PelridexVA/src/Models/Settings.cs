@@ -39,6 +39,8 @@ namespace Pelridex.VA.Models
             PlayInterval = Get(nameof(PlayInterval), 4);
             RatingDone = Get(nameof(RatingDone), false);
             SelectedChartIndex = Get(nameof(SelectedChartIndex), 0);
+            SelectedDistanceIndex = Get(nameof(SelectedDistanceIndex), 4);
+            SelectedFootDistanceIndex = Get(nameof(SelectedFootDistanceIndex), 4);
             ShowPhysicalHeight = Get(nameof(ShowPhysicalHeight), false);
             UseAppBrightness = Get(nameof(UseAppBrightness), false);
             UseMeter = Get(nameof(UseMeter), RegionInfo.CurrentRegion.IsMetric);
@@ -104,6 +106,16 @@ namespace Pelridex.VA.Models
         public bool RatingDone { get; set; }
 
         public int SelectedChartIndex { get; set; }
+
+        /// <summary>
+        /// Index in the chart's meter distance list; 4 is 3 m.
+        /// </summary>
+        public int SelectedDistanceIndex { get; set; }
+
+        /// <summary>
+        /// Index in the chart's foot distance list; 4 is 10 ft.
+        /// </summary>
+        public int SelectedFootDistanceIndex { get; set; }
 
         public bool ShowPhysicalHeight { get; set; }
 

@@ -1,0 +1,17 @@
+using CommunityToolkit.Maui;
+
+namespace Pelridex.VA
+{
+    public static class MauiProgram
+    {
+        public static MauiApp CreateMauiApp()
+        {
+            var builder = MauiApp.CreateBuilder();
+            builder
+                .UseMauiApp<App>()
+                .UseMauiCommunityToolkit();
+
+            return builder.Build();
+        }
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for Mono.Android's Android.OS: the build figures of the phone, bundles and the vibrator.
+using Android.Host;
+
+namespace Android.OS
+{
+    public enum BuildVersionCodes
+    {
+        UpsideDownCake = 34,
+    }
+
+    public static class Build
+    {
+        public static string Manufacturer => "Generic";
+
+        public static string Model => "Phone 8";
+
+        public static string Brand => "generic";
+
+        public static class VERSION
+        {
+            public static string Release => "14";
+
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.UpsideDownCake;
+        }
+    }
+
+    public class Bundle
+    {
+    }
+
+    public class PersistableBundle
+    {
+    }
+
+    public class VibrationEffect
+    {
+        internal long Milliseconds { get; private init; }
+
+        public static VibrationEffect CreateOneShot(long milliseconds, int amplitude) =>
+            milliseconds > 0 ? new VibrationEffect { Milliseconds = milliseconds } : throw new ArgumentException("Timings must all be positive");
+    }
+
+    public class Vibrator : Java.Lang.Object
+    {
+        public static Vibrator FromContext(Android.Content.Context context) => new();
+
+        public bool HasVibrator => true;
+
+        public void Vibrate(VibrationEffect effect) => AndroidHost.Device($"vibrate {effect.Milliseconds} ms");
+
+        public void Vibrate(long milliseconds) => AndroidHost.Device($"vibrate {milliseconds} ms");
+    }
+}
