@@ -13,7 +13,7 @@ namespace Pelridex.VA.Droid
         /// Set the backlight brightness, even if auto-lit has been set.
         /// </summary>
         /// <param name="brightness">A value between 0.0 and 1.0</param>
-        public void SetBrightness(decimal brightness)
+        public void SetBrightness(float brightness)
         {
             // Requires ActivityContext to be a MainActivity. Otherwise the cast gives null and
             // reading Window throws.

@@ -6,11 +6,11 @@ using Pelridex.VA.Models;
 
 using Java.Lang;
 
-using Xamarin.Forms;
+using Device = Microsoft.Maui.Controls.Device;
 
 namespace Pelridex.VA.Droid
 {
-    public class DeviceInfo : Java.Lang.Object, IDeviceInfo
+    public class DeviceInfo : Java.Lang.Object, IDeviceInfoSpecial
     {
         // http://forums.xamarin.com/discussion/5557/get-model-code-einstein-soc-clovertrail-atom-z2560/p1
         public string VersionName => Build.VERSION.Release; // such as 4.4, in order to distinguish this from API version
@@ -27,6 +27,11 @@ namespace Pelridex.VA.Droid
         public string ModelIdentifier => null;
 
         public string OSName => Device.RuntimePlatform; // Similar to Apple's OS
+
+        /// <summary>
+        /// The device's language, such as "en-US"; the app's own may differ.
+        /// </summary>
+        public string LanguageCode => System.Globalization.CultureInfo.CurrentCulture.Name;
 
         // http://forums.xamarin.com/discussion/5557/get-model-code-einstein-soc-clovertrail-atom-z2560/p1
         static string GetDeviceName()

@@ -6,22 +6,17 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Runtime;
 using Android.OS;
-using Android.Support.Design.Widget;
 using Android.Util;
-using Android.Widget;
 using Pelridex.VA.Models;
-using Rg.Plugins.Popup.Services;
-using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
-using DisplayInfo = Pelridex.VA.Models.DisplayInfo;
+using Microsoft.Maui;
+using Microsoft.Maui.Storage;
+using DisplayInfo = Pelridex.VA.Models.DeviceDisplayInfo;
 
 namespace Pelridex.VA.Droid
 {
     [Activity(Label = "@string/app_name", Icon = "@mipmap/ic_launcher", Theme = "@style/MainTheme", ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize, HardwareAccelerated = false, ScreenOrientation =global::Android.Content.PM.ScreenOrientation.SensorPortrait)]
-    public class MainActivity : FormsAppCompatActivity
+    public class MainActivity : MauiAppCompatActivity
     {
-        App app;
-
         public MainActivity()
         {
             AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironment_UnhandledExceptionRaiser;
@@ -40,14 +35,20 @@ namespace Pelridex.VA.Droid
 
         protected override void OnCreate(Bundle savedInstanceState)
         {   
-            base.OnCreate(savedInstanceState);
-            Rg.Plugins.Popup.Popup.Init(this, savedInstanceState);
+            ObtainPhysicalDpi();
+            Settings.Instance.ProductType = GetProductType();
             Instance = this;
+            base.OnCreate(savedInstanceState);
         }
+
+        /// <summary>
+        /// One of ProductTypes; the main app shows every chart.
+        /// </summary>
+        protected virtual int GetProductType() => -1;
 
         public override void OnBackPressed()
         {
-            Rg.Plugins.Popup.Popup.SendBackPressed(base.OnBackPressed);
+            base.OnBackPressed();
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
@@ -57,12 +58,8 @@ namespace Pelridex.VA.Droid
 
         protected override void OnPostCreate(Bundle savedInstanceState)
         {
-            ObtainPhysicalDpi();
-            Forms.Init(this, savedInstanceState);
-            this.app = new App();
-            base.LoadApplication(app);
             Settings.Instance.LaunchCount++;
-            Xamarin.Forms.Application.Current.Properties["Settings.LaunchCount"] = Settings.Instance.LaunchCount;
+            Preferences.Set("Settings.LaunchCount", Settings.Instance.LaunchCount);
             base.OnPostCreate(savedInstanceState);
         }
 

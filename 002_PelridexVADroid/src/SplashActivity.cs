@@ -31,10 +31,15 @@ namespace Pelridex.VA.Droid
         {
             base.OnResume();
             Task startupWork = new Task(() => {
-                StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+                StartActivity(new Intent(Application.Context, GetAppMainActivityType()));
             });
             startupWork.Start();
         }
+
+        /// <summary>
+        /// The activity that shows the app; a single-chart app gives its own.
+        /// </summary>
+        protected virtual Type GetAppMainActivityType() => typeof(MainActivity);
 
         async void SimulateStartup()
         {

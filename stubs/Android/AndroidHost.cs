@@ -9,6 +9,7 @@ using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Storage;
+using NamedSize = Microsoft.Maui.Controls.NamedSize;
 
 namespace Android.Host
 {
@@ -17,7 +18,8 @@ namespace Android.Host
     /// </summary>
     public static class AndroidHost
     {
-        static UiThread ui;
+        static readonly UiThread ui = new();
+        static readonly UiDispatcherProvider dispatcherProvider = new(ui);
 
         /// <summary>
         /// Where the device's lines go (vibrate, ring, speak, open, share ...).
@@ -42,11 +44,7 @@ namespace Android.Host
         /// </summary>
         public static void Install(string packageName = "com.pelridex.va", string name = "Pelridex", string version = "1.0")
         {
-            if (ui == null)
-            {
-                ui = new UiThread();
-                DispatcherProvider.SetCurrent(new UiDispatcherProvider(ui));
-            }
+            DispatcherProvider.SetCurrent(dispatcherProvider);
             var fileSystem = new PhoneFileSystem();
             Set(typeof(FileSystem), "SetCurrent", fileSystem);
             Set(typeof(Preferences), "SetDefault", new FilePreferences(Path.Combine(fileSystem.AppDataDirectory, "shared_prefs.json")));
@@ -56,6 +54,7 @@ namespace Android.Host
             Set(typeof(Clipboard), "SetDefault", new PhoneClipboard());
             Set(typeof(Share), "SetDefault", new PhoneShare());
             Set(typeof(Launcher), "SetDefault", new PhoneLauncher());
+            Microsoft.Maui.Controls.DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, FontNamedSizes>();
         }
 
         static void Set(Type type, string setter, object implementation) =>
@@ -81,14 +80,21 @@ namespace Android.Host
         public static void RunOnUiThread(Action action) => ui.Send(_ => action(), null);
 
         /// <summary>
-        /// Waits until the UI thread has nothing left to do for a moment.
+        /// Waits until the UI thread has had nothing to do for the given time.
         /// </summary>
-        public static void WaitIdle() => ui.WaitIdle();
+        public static void WaitIdle(int quietMilliseconds = 45) => ui.WaitIdle(quietMilliseconds);
 
         /// <summary>
-        /// The phone's screen: 1080 x 2280 pixels at 440 ppi, density 3.
+        /// The phone's screen: 1080 x 2280 pixels at 440 ppi, density 3, unless ANDROID_SCREEN names another
+        /// as WIDTHxHEIGHT@PPI (density: the nearest half step of PPI / 160).
         /// </summary>
-        public static readonly (int WidthPixels, int HeightPixels, float Density, float Xdpi, float Ydpi) Screen = (1080, 2280, 3f, 440f, 440f);
+        public static readonly (int WidthPixels, int HeightPixels, float Density, float Xdpi, float Ydpi) Screen = ParseScreen(Environment.GetEnvironmentVariable("ANDROID_SCREEN") ?? "1080x2280@440");
+
+        static (int, int, float, float, float) ParseScreen(string screen)
+        {
+            var figures = screen.Split('x', '@').Select(int.Parse).ToArray();
+            return (figures[0], figures[1], MathF.Round(figures[2] / 80f) / 2, figures[2], figures[2]);
+        }
 
         /// <summary>
         /// The one UI thread: a queue of work, also the SynchronizationContext that awaits return to.
@@ -161,12 +167,12 @@ namespace Android.Host
                 done.Task.GetAwaiter().GetResult();
             }
 
-            public void WaitIdle()
+            public void WaitIdle(int quietMilliseconds)
             {
-                for (int quiet = 0; quiet < 3; )
+                for (int quiet = 0; quiet < quietMilliseconds; )
                 {
                     Thread.Sleep(15);
-                    quiet = queue.Count == 0 && Volatile.Read(ref busy) == 0 ? quiet + 1 : 0;
+                    quiet = queue.Count == 0 && Volatile.Read(ref busy) == 0 ? quiet + 15 : 0;
                 }
             }
         }
@@ -322,6 +328,24 @@ namespace Android.Host
                     return result;
                 }
             }
+        }
+
+        /// <summary>
+        /// Android's sizes for the named font sizes.
+        /// </summary>
+        sealed class FontNamedSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+        {
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+            {
+                NamedSize.Micro => 10,
+                NamedSize.Medium => 17,
+                NamedSize.Large => 22,
+                NamedSize.Body or NamedSize.Subtitle => 16,
+                NamedSize.Caption => 12,
+                NamedSize.Title => 24,
+                NamedSize.Header => 96,
+                _ => 14,
+            };
         }
 
         sealed class PhoneDeviceInfo : IDeviceInfo

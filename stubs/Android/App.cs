@@ -11,9 +11,6 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ApplicationAttribute : Attribute
     {
-        public string Label { get; set; }
-
-        public string Icon { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
@@ -68,8 +65,6 @@ namespace Android.App
 
         public Android.Content.Res.Resources Resources { get; } = new();
 
-        public bool IsFinishing { get; private set; }
-
         /// <summary>
         /// Starts an activity as Android does: the top one pauses, the new one is created, started and resumed,
         /// then the old one stops (and is destroyed when it keeps no history).
@@ -114,7 +109,6 @@ namespace Android.App
         /// </summary>
         public virtual void Finish()
         {
-            IsFinishing = true;
             bool top = stack.LastOrDefault() == this;
             if (top)
             {

@@ -3,15 +3,12 @@ namespace Java.Lang
 {
     public class Object : IDisposable
     {
-        public IntPtr Handle { get; }
-
         public Object()
         {
         }
 
         public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
         {
-            Handle = handle;
         }
 
         public void Dispose()

@@ -1,6 +1,7 @@
 // Stand-in for MAUI's Android platform layer (MauiApplication, MauiAppCompatActivity): builds the MauiApp,
 // creates the window with a handler and its MauiContext, drives the window lifecycle from the activity's,
 // and shows alerts, action sheets and prompts on the device's screen, where they wait for an answer.
+using System.Xml.Linq;
 using Android.Host;
 using Android.OS;
 using Android.Runtime;
@@ -29,12 +30,18 @@ namespace Microsoft.Maui
         protected abstract MauiApp CreateMauiApp();
 
         /// <summary>
-        /// Installs the platform, builds the app and resolves its IApplication.
+        /// Installs the platform for the app that the manifest beside the assembly names, builds the app and
+        /// resolves its IApplication.
         /// </summary>
         public override void OnCreate()
         {
-            var app = GetType().Assembly.GetName();
-            AndroidHost.Install(app.Name.ToLowerInvariant(), app.Name, app.Version.ToString(2));
+            var folder = Path.GetDirectoryName(GetType().Assembly.Location);
+            XNamespace android = "http://schemas.android.com/apk/res/android";
+            var manifest = XElement.Load(Path.Combine(folder, "Properties", "AndroidManifest.xml"));
+            var label = (string)manifest.Element("application").Attribute(android + "label");
+            var name = XElement.Load(Path.Combine(folder, "Resources", "values", "strings.xml")).Elements("string")
+                .FirstOrDefault(s => "@string/" + (string)s.Attribute("name") == label)?.Value ?? label;
+            AndroidHost.Install((string)manifest.Attribute("package"), name, (string)manifest.Attribute(android + "versionName"));
             Services = new PlatformServices(CreateMauiApp().Services);
             Application = Services.GetRequiredService<IApplication>();
             base.OnCreate();
@@ -50,7 +57,7 @@ namespace Microsoft.Maui
             public object GetKeyedService(Type serviceType, object serviceKey) => serviceKey switch
             {
                 "Microsoft.Maui.Controls.DisplayAlert" => (Func<Page, AlertArguments, Task<bool>>)(async (page, a) =>
-                    a.Accept != null && await Dialog.Show(a.Title, a.Message, false, a.Accept, a.Cancel).Answer == a.Accept),
+                    await Dialog.Show(a.Title, a.Message, false, a.Accept, a.Cancel).Answer is string answer && answer == a.Accept),
                 "Microsoft.Maui.Controls.DisplayActionSheet" => (Func<Page, ActionSheetArguments, Task<string>>)((page, a) =>
                     Dialog.Show(a.Title, null, false, a.Buttons.Append(a.Destruction).Append(a.Cancel).ToArray()).Answer),
                 "Microsoft.Maui.Controls.DisplayPrompt" => (Func<Page, PromptArguments, Task<string>>)(async (page, a) =>
@@ -79,9 +86,8 @@ namespace Microsoft.Maui
             base.OnCreate(savedInstanceState);
             var context = new MauiContext(MauiApplication.Current.Services);
             window = MauiApplication.Current.Application.CreateWindow(new ActivationState(context));
-            var handler = new PhoneWindowHandler();
-            handler.SetMauiContext(context);
-            window.Handler = handler;
+            ((Microsoft.Maui.Controls.Application)MauiApplication.Current.Application).ModalPushing += (sender, e) => PhonePageHandler.Show(e.Modal, context);
+            window.Handler = PhonePageHandler.Attach(new PhoneWindowHandler(), context);
             window.Created();
         }
 
@@ -116,19 +122,63 @@ namespace Microsoft.Maui
         }
 
         /// <summary>
-        /// The window handles back (a modal or pushed page goes); else the activity finishes.
+        /// The window's pages handle back first; else the top modal page goes, or the activity finishes.
         /// </summary>
         public override void OnBackPressed()
         {
-            if (!window.BackButtonClicked())
+            var navigation = ((Microsoft.Maui.Controls.Window)window).Navigation;
+            if (window.BackButtonClicked())
+            {
+                return;
+            }
+            if (navigation.ModalStack.Count > 0)
+            {
+                _ = navigation.PopModalAsync();
+            }
+            else
             {
                 base.OnBackPressed();
             }
         }
 
-        sealed class PhoneWindowHandler() : ElementHandler<IWindow, object>(new PropertyMapper<IWindow, PhoneWindowHandler>()), IWindowHandler
+        /// <summary>
+        /// Shows the window's page: of a Shell, the current content's page is created, as its renderer does.
+        /// </summary>
+        sealed class PhoneWindowHandler() : ElementHandler<IWindow, object>(Mapper), IWindowHandler
         {
+            static readonly PropertyMapper<IWindow, PhoneWindowHandler> Mapper = new()
+            {
+                [nameof(IWindow.Content)] = (handler, window) =>
+                {
+                    PhonePageHandler.Show(window.Content as Page, handler.MauiContext);
+                    var content = (window.Content as Shell)?.CurrentItem?.CurrentItem?.CurrentItem as IShellContentController;
+                    PhonePageHandler.Show(content?.GetOrCreateContent(), handler.MauiContext);
+                },
+            };
+
             protected override object CreatePlatformElement() => new();
+        }
+
+        /// <summary>
+        /// A page on the screen has a handler: MAUI shows its alerts only then.
+        /// </summary>
+        sealed class PhonePageHandler() : ViewHandler<IView, object>(new PropertyMapper<IView, PhonePageHandler>())
+        {
+            public static T Attach<T>(T handler, IMauiContext context) where T : IElementHandler
+            {
+                handler.SetMauiContext(context);
+                return handler;
+            }
+
+            public static void Show(Page page, IMauiContext context)
+            {
+                if (page != null && page.Handler == null)
+                {
+                    page.Handler = Attach(new PhonePageHandler(), context);
+                }
+            }
+
+            protected override object CreatePlatformView() => new();
         }
     }
 }

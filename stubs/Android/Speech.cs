@@ -5,14 +5,12 @@ namespace Android.Speech.Tts
 {
     public enum OperationResult
     {
-        Error = -1,
         Success = 0,
     }
 
     public enum QueueMode
     {
         Flush = 0,
-        Add = 1,
     }
 
     public class TextToSpeech : Java.Lang.Object
