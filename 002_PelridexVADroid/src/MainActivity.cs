@@ -37,6 +37,8 @@ namespace Pelridex.VA.Droid
         {   
             ObtainPhysicalDpi();
             Settings.Instance.ProductType = GetProductType();
+            Settings.Instance.LaunchCount++;
+            Preferences.Set("Settings.LaunchCount", Settings.Instance.LaunchCount);
             Instance = this;
             base.OnCreate(savedInstanceState);
         }
@@ -58,8 +60,6 @@ namespace Pelridex.VA.Droid
 
         protected override void OnPostCreate(Bundle savedInstanceState)
         {
-            Settings.Instance.LaunchCount++;
-            Preferences.Set("Settings.LaunchCount", Settings.Instance.LaunchCount);
             base.OnPostCreate(savedInstanceState);
         }
 

@@ -151,5 +151,52 @@ namespace Pelridex.Tests
             Assert.True(vm.UseFoot);
             Assert.Equal("20/200", vm.LineNotation);
         }
+
+        [Fact]
+        public void SwipesChangeTheLineAndStopAtEitherEnd()
+        {
+            HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+            {
+                phone.Run("tap Close");
+                Assert.Contains("lineNotationLabel: \"0.1\"", phone.Run("swipe up"));
+                Assert.Contains("lineNotationLabel: \"0.125\"", phone.Run("swipe down"));
+                Assert.Contains("lineNotationLabel: \"0.1\"", phone.Run("swipe up"));
+                for (var i = 0; i < 13; i++)
+                {
+                    phone.Run("swipe down");
+                }
+
+                Assert.Contains("lineNotationLabel: \"2.0\"", phone.Run("screen"));
+                Assert.Contains("lineNotationLabel: \"2.0\"", phone.Run("swipe down"));
+            });
+        }
+
+        [Fact]
+        public void AutoPlayScoresTheSmallestPassedLineAndOpensTheScorePage()
+        {
+            HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+            {
+                phone.Run("tap Close");
+                phone.Run("tap settingsButton");
+                phone.Run("pick SelectedIntervalIndex 10 s");
+                phone.Run("back");
+                phone.Run("swipe down");
+                phone.Run("tap playButton");
+                Assert.StartsWith("[AutoPlayHelpPage]", phone.Run("wait 2000"));
+                phone.Run("tap Close");
+
+                // 0.125 passes with 4 of 5, 0.16 fails with 1 of 5.
+                foreach (var swipe in new[] { "right", "right", "left", "right", "right", "left", "left", "right", "left", "left" })
+                {
+                    phone.Run("swipe " + swipe);
+                }
+
+                var score = phone.Run("wait 2000");
+                Assert.StartsWith("[ScorePage]", score);
+                Assert.Contains("VASScore: \"55\"", score);
+                Assert.Contains("ScoreDisplayed: \"0.125\"", score);
+                Assert.Contains("vibrate 800 ms" + Environment.NewLine + "ring", device.ToString());
+            });
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace Pelridex.Tests
         /// <summary>
         /// Starts a head's built app with a data folder of its own, runs the touch commands and ends the app.
         /// </summary>
-        static void WithApp(string folder, string assembly, Action<Phone, StringWriter> use)
+        internal static void WithApp(string folder, string assembly, Action<Phone, StringWriter> use)
         {
             var data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("pelridex-app-").FullName);

@@ -180,5 +180,34 @@ namespace Pelridex.Tests
             using var client = new HttpClient();
             Assert.Equal(shared, await client.GetStringAsync(opened));
         }
+
+        [Fact]
+        public void Feedback_MessageReachesTheServiceElseTheNetworkProblemShows()
+        {
+            foreach (var (url, sent) in new[] { (service.Url, true), ("http://127.0.0.1:9", false) })
+            {
+                Environment.SetEnvironmentVariable("PELRIDEX_API_URL", url);
+                try
+                {
+                    HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+                    {
+                        phone.Run("tap Close");
+                        phone.Run("tap settingsButton");
+                        phone.Run("tap AboutLabel");
+                        phone.Run("tap SendMessageToDev");
+                        phone.Run("type Body Hello");
+                        phone.Run("tap Send");
+                        var screen = phone.Run("wait 2000");
+
+                        Assert.Equal(sent, screen.StartsWith("[AboutPage]"));
+                        Assert.Equal(!sent, screen.Contains(AppResources.NetworkProblem));
+                    });
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PELRIDEX_API_URL", null);
+                }
+            }
+        }
     }
 }
