@@ -376,10 +376,7 @@ namespace Pelridex.VA.ViewModels
             ShowRow();
             Speak();
             IsPlaying = true;
-            if (AutoPlayHelpCallback != null)
-            {
-                await AutoPlayHelpCallback().ConfigureAwait(true);
-            }
+            await AutoPlayHelpCallback().ConfigureAwait(true);
         }
 
         /// <summary>
@@ -425,10 +422,7 @@ namespace Pelridex.VA.ViewModels
                 ended = true;
             }
 
-            if (BlinkTempResultCallback != null)
-            {
-                await BlinkTempResultCallback().ConfigureAwait(true);
-            }
+            await BlinkTempResultCallback().ConfigureAwait(true);
 
             if (!ended)
                 return;
@@ -562,10 +556,11 @@ namespace Pelridex.VA.ViewModels
         void RefreshDistances()
         {
             var meters = DistancesOf(true);
+            var feet = DistancesOf(false);
             Distances = meters.Select(d => $"{d:0.##} {AppResources.m}").ToList();
-            FootDistances = DistancesOf(false).Select(d => $"{d / footToMeter:0.#} {AppResources.ft}").ToList();
+            FootDistances = feet.Select(d => $"{d / footToMeter:0.#} {AppResources.ft}").ToList();
             Settings.Instance.SelectedDistanceIndex = Math.Min(Settings.Instance.SelectedDistanceIndex, meters.Count - 1);
-            Settings.Instance.SelectedFootDistanceIndex = Math.Min(Settings.Instance.SelectedFootDistanceIndex, meters.Count - 1);
+            Settings.Instance.SelectedFootDistanceIndex = Math.Min(Settings.Instance.SelectedFootDistanceIndex, feet.Count - 1);
         }
 
         public void Dispose()
