@@ -48,6 +48,13 @@ namespace Pelridex.VA.Droid
         /// </summary>
         protected virtual int GetProductType() => -1;
 
+        protected override void OnDestroy()
+        {
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironment_UnhandledExceptionRaiser;
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomain_UnhandledException;
+            base.OnDestroy();
+        }
+
         public override void OnBackPressed()
         {
             base.OnBackPressed();

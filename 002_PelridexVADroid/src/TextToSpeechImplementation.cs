@@ -67,6 +67,7 @@ namespace Pelridex.VA.Droid
             {
                 if (this.speaker != null)
                 {
+                    this.speaker.Shutdown();
                     this.speaker.Dispose();
                     this.speaker = null;
                 }

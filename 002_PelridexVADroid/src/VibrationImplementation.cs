@@ -46,9 +46,9 @@ namespace Pelridex.VA.Droid
             {
                 if (this.isNewerApi26)
                 {
-                    // Amplitude 1 is the weakest step of the 1–255 scale. CreateOneShot rejects
-                    // durations that are not positive.
-                    this.vibrator.Vibrate(VibrationEffect.CreateOneShot(ms, 1));
+                    // The device's default strength. CreateOneShot rejects durations that are not
+                    // positive.
+                    this.vibrator.Vibrate(VibrationEffect.CreateOneShot(ms, VibrationEffect.DefaultAmplitude));
                 }
                 else
                 {

@@ -34,10 +34,14 @@ namespace Android.OS
 
     public class VibrationEffect
     {
+        public const int DefaultAmplitude = -1;
+
         internal long Milliseconds { get; private init; }
 
+        internal int Amplitude { get; private init; }
+
         public static VibrationEffect CreateOneShot(long milliseconds, int amplitude) =>
-            milliseconds > 0 ? new VibrationEffect { Milliseconds = milliseconds } : throw new ArgumentException("Timings must all be positive");
+            milliseconds > 0 ? new VibrationEffect { Milliseconds = milliseconds, Amplitude = amplitude } : throw new ArgumentException("Timings must all be positive");
     }
 
     public class Vibrator : Java.Lang.Object
@@ -46,7 +50,11 @@ namespace Android.OS
 
         public bool HasVibrator => true;
 
-        public void Vibrate(VibrationEffect effect) => AndroidHost.Device($"vibrate {effect.Milliseconds} ms");
+        /// <summary>
+        /// A strength other than the device's default is shown on the line.
+        /// </summary>
+        public void Vibrate(VibrationEffect effect) => AndroidHost.Device($"vibrate {effect.Milliseconds} ms"
+            + (effect.Amplitude == VibrationEffect.DefaultAmplitude ? string.Empty : $" at amplitude {effect.Amplitude} of 255"));
 
         public void Vibrate(long milliseconds) => AndroidHost.Device($"vibrate {milliseconds} ms");
     }

@@ -32,6 +32,13 @@ namespace Android.Speech.Tts
 
         public OperationResult Speak(string text, QueueMode queueMode, IDictionary<string, string> @params) => Speak(text);
 
+        /// <summary>
+        /// Releases the engine; the stand-in holds nothing.
+        /// </summary>
+        public void Shutdown()
+        {
+        }
+
         OperationResult Speak(string text)
         {
             AndroidHost.Device("speak: " + text);

@@ -46,7 +46,7 @@ namespace Pelridex.Tests
                 phone.Run("swipe left");
                 Assert.Contains("keep screen on", device.ToString());
                 Assert.Contains("brightness 0.8", device.ToString());
-                Assert.Contains("vibrate 40 ms", device.ToString());
+                Assert.Contains("vibrate 40 ms" + Environment.NewLine, device.ToString());
                 Assert.Contains("speak: ", device.ToString());
                 Assert.DoesNotContain("crash", device.ToString());
 
