@@ -21,6 +21,8 @@ public sealed partial class ChartPage : ContentPage, IDisposable, IChartPlayer
 
     bool feedbackMenuOnce;
 
+    bool mainHelpOnStartupOnce;
+
     /// <summary>
     /// Make sure the picker does not respond to model value update.
     /// </summary>
@@ -188,10 +190,13 @@ public sealed partial class ChartPage : ContentPage, IDisposable, IChartPlayer
 
     private async Task<bool> ShowMainHelpOnStartup()
     {
-        // A value of 0 means the user chose not to see the hint again. The method returns false
-        // when nothing is shown.
-        if (Settings.Instance.BasicHintShown == 0)
+        // A value of 0 means the user chose not to see the hint again. Shown at most once per page
+        // instance, as OnAppearing runs again whenever a modal page closes. The method returns
+        // false when nothing is shown.
+        if (mainHelpOnStartupOnce || Settings.Instance.BasicHintShown == 0)
             return false;
+
+        mainHelpOnStartupOnce = true;
 
         await Task.Delay(900).ConfigureAwait(true);
 

@@ -40,8 +40,8 @@ public partial class FeedbackMenuPage : Popup
 		var feedbackMessagePages = parentPage.Navigation.ModalStack.Where(x => x is FeedbackMessagePage);
 		if (feedbackMessagePages.Any())
 			return;
-		parentPage.Navigation.PushModalAsync(new FeedbackMessagePage());
 		await CloseAsync().ConfigureAwait(true);
+		await parentPage.Navigation.PushModalAsync(new FeedbackMessagePage()).ConfigureAwait(true);
 	}
 
 	private async void Review_Clicked(object sender, EventArgs e)

@@ -109,10 +109,24 @@ namespace Pelridex.VA.Views
                     }
                     break;
                 case 4:
-                    await viewModel.ShareAllScoresAsCsvFile().ConfigureAwait(true);
+                    try
+                    {
+                        await viewModel.ShareAllScoresAsCsvFile().ConfigureAwait(true);
+                    }
+                    catch (Exception ex)
+                    {
+                        await ReportError(ex).ConfigureAwait(true);
+                    }
                     break;
                 case 5:
-                    await viewModel.ShareAllScoresAsJsonFile().ConfigureAwait(true);
+                    try
+                    {
+                        await viewModel.ShareAllScoresAsJsonFile().ConfigureAwait(true);
+                    }
+                    catch (Exception ex)
+                    {
+                        await ReportError(ex).ConfigureAwait(true);
+                    }
                     break;
                 case 6:
                     if (MyListView.SelectedItem != null)

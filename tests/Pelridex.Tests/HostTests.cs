@@ -60,11 +60,20 @@ namespace Pelridex.Tests
         {
             WithApp("007_Pelridex", "Pelridex.E.Droid.dll", (phone, device) =>
             {
-                var chart = phone.Run("tap Close");
+                // Back closes the startup help without turning it off: it shows once a start, and
+                // closing a later page (here the auto-play help) neither brings it back nor stops play.
+                phone.Run("back");
+                var chart = phone.Run("wait 1500");
                 Assert.StartsWith("[ChartPage]", chart);
                 Assert.DoesNotContain("chartSelectedPicker", chart);
                 Assert.Contains("mainLabel: \"E\"", chart);
                 Assert.Contains("mainLabel: \"E\"", phone.Run("swipe left"));
+                phone.Run("tap playButton");
+                Assert.StartsWith("[AutoPlayHelpPage]", phone.Run("wait 2000"));
+                phone.Run("tap Close");
+                var playing = phone.Run("wait 1500");
+                Assert.StartsWith("[ChartPage]", playing);
+                Assert.Contains("pausePlayButton", playing);
                 Assert.Contains("vibrate 40 ms", device.ToString());
                 Assert.DoesNotContain("crash", device.ToString());
             });
