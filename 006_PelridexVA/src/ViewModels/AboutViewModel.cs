@@ -123,7 +123,7 @@ namespace Pelridex.VA.ViewModels
                     case 1:
                         return AppResources.AppName_E;
                     case 2:
-                        return AppResources.ChartLandoltC;
+                        return AppResources.AppName_C;
                     case 3:
                         return AppResources.AppName_Etdrs;
                     default:
