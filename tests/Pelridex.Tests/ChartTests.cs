@@ -155,7 +155,7 @@ namespace Pelridex.Tests
         [Fact]
         public void SwipesChangeTheLineAndStopAtEitherEnd()
         {
-            HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+            HostTests.WithApp("Pelridex.VA.Droid", "Pelridex.VA.Droid.dll", (phone, device) =>
             {
                 phone.Run("tap Close");
                 Assert.Contains("lineNotationLabel: \"0.1\"", phone.Run("swipe up"));
@@ -174,7 +174,7 @@ namespace Pelridex.Tests
         [Fact]
         public void AutoPlayScoresTheSmallestPassedLineAndOpensTheScorePage()
         {
-            HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+            HostTests.WithApp("Pelridex.VA.Droid", "Pelridex.VA.Droid.dll", (phone, device) =>
             {
                 phone.Run("tap Close");
                 phone.Run("tap settingsButton");

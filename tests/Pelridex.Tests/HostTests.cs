@@ -31,7 +31,7 @@ namespace Pelridex.Tests
         [Fact]
         public void MainAppStartsToTheChartWithItsDeviceServices()
         {
-            WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+            WithApp("Pelridex.VA.Droid", "Pelridex.VA.Droid.dll", (phone, device) =>
             {
                 Assert.StartsWith("[MainHelpPage]", phone.Screen);
                 var chart = phone.Run("tap Close");
@@ -58,7 +58,7 @@ namespace Pelridex.Tests
         [Fact]
         public void EAppHidesTheChartPickerAndShowsTheEChart()
         {
-            WithApp("007_Pelridex", "Pelridex.E.Droid.dll", (phone, device) =>
+            WithApp("Pelridex.E.Droid", "Pelridex.E.Droid.dll", (phone, device) =>
             {
                 // Back closes the startup help without turning it off: it shows once a start, and
                 // closing a later page (here the auto-play help) neither brings it back nor stops play.

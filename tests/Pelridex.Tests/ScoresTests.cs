@@ -189,7 +189,7 @@ namespace Pelridex.Tests
                 Environment.SetEnvironmentVariable("PELRIDEX_API_URL", url);
                 try
                 {
-                    HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+                    HostTests.WithApp("Pelridex.VA.Droid", "Pelridex.VA.Droid.dll", (phone, device) =>
                     {
                         phone.Run("tap Close");
                         phone.Run("tap settingsButton");

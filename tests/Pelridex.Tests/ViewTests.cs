@@ -34,7 +34,7 @@ namespace Pelridex.Tests
         [Fact]
         public void SettingsButtonOpensSettingsOrTheMenuWhoseChoicesOpenTheirPages()
         {
-            HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+            HostTests.WithApp("Pelridex.VA.Droid", "Pelridex.VA.Droid.dll", (phone, device) =>
             {
                 phone.Run("tap Close");
                 Assert.StartsWith("[SettingsPage]", phone.Run("tap settingsButton"));
@@ -50,7 +50,7 @@ namespace Pelridex.Tests
             Environment.SetEnvironmentVariable("ANDROID_SCREEN", "1080x2280@480");
             try
             {
-                HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+                HostTests.WithApp("Pelridex.VA.Droid", "Pelridex.VA.Droid.dll", (phone, device) =>
                 {
                     phone.Run("tap Close");
                     phone.Run("tap settingsButton");
@@ -84,7 +84,7 @@ namespace Pelridex.Tests
         [Fact]
         public void BackFromSettingsAfterAUnitChangeRefreshesTheChart()
         {
-            HostTests.WithApp("002_PelridexVADroid", "Pelridex.VA.Droid.dll", (phone, device) =>
+            HostTests.WithApp("Pelridex.VA.Droid", "Pelridex.VA.Droid.dll", (phone, device) =>
             {
                 phone.Run("tap Close");
                 phone.Run("tap settingsButton");
