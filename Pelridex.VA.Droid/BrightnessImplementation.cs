@@ -2,8 +2,6 @@ using Android.Views;
 
 using Pelridex.VA.Models;
 
-using System;
-
 namespace Pelridex.VA.Droid
 {
     public class BrightnessImplementation : IBrightnessService
@@ -25,7 +23,7 @@ namespace Pelridex.VA.Droid
             // Copying the current attributes keeps the window's other settings. Assigning the copy
             // back applies the new brightness only to this window.
             layout.CopyFrom(window.Attributes);
-            layout.ScreenBrightness = Convert.ToSingle(brightness);
+            layout.ScreenBrightness = brightness;
             window.Attributes = layout;
         }
     }

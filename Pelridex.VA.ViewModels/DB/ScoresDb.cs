@@ -17,8 +17,7 @@ namespace Pelridex.VA.DB
         {
             var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PelridexVA.db3");
             database = new SQLiteAsyncConnection(path, true);
-            var apTask = database.CreateTableAsync<MyScoresOfEyes>();
-            apTask.Wait();
+            database.CreateTableAsync<MyScoresOfEyes>().Wait();
             scoreTable = database.Table<MyScoresOfEyes>();
         }
 
@@ -75,22 +74,19 @@ namespace Pelridex.VA.DB
 
         public static async Task<MyScoresOfEyes[]> LoadAsync(string name)
         {
-            var ap = await scoreTable.Where(d => d.Name == name).OrderBy(k => k.Date).ToArrayAsync().ConfigureAwait(false);
-            return ap;
+            return await scoreTable.Where(d => d.Name == name).OrderBy(k => k.Date).ToArrayAsync().ConfigureAwait(false);
         }
 
         public static async Task<MyScoresOfEyes> GetExistingAsync(string name, DateTime dt)
         {
             var day = dt.Date;
-            var ap = await scoreTable.Where(d => d.Name == name && d.Date == day).FirstOrDefaultAsync().ConfigureAwait(false);
-            return ap;
+            return await scoreTable.Where(d => d.Name == name && d.Date == day).FirstOrDefaultAsync().ConfigureAwait(false);
         }
 
         public static async Task<IList<string>> GetNamesAsync()
         {
             var scoreQuery = await scoreTable.OrderBy(d => d.Name).ToListAsync().ConfigureAwait(false);
-            var ap = scoreQuery.Select(d => d.Name).Distinct().ToList();
-            return ap;
+            return scoreQuery.Select(d => d.Name).Distinct().ToList();
         }
 
         public static async Task<int> ClearScoresAsync()
@@ -109,11 +105,11 @@ namespace Pelridex.VA.DB
         /// <returns>The existing names equal to name when casing is ignored, or null if there is none.</returns>
         public static async Task<List<string>> NameExistsInDifferentCasing(string name)
         {
-            var ap = (await GetNamesAsync().ConfigureAwait(false)).Where(d => string.Equals(d, name, StringComparison.OrdinalIgnoreCase)).ToList();
-            if (ap.Count == 0)
+            var names = (await GetNamesAsync().ConfigureAwait(false)).Where(d => string.Equals(d, name, StringComparison.OrdinalIgnoreCase)).ToList();
+            if (names.Count == 0)
                 return null;
             else
-                return ap;
+                return names;
         }
     }
 }

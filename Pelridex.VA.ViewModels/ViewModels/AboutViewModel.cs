@@ -17,7 +17,6 @@ namespace Pelridex.VA.ViewModels
             OpenPrivacyPolicyCommand = new Command(() => Launcher.OpenAsync(new Uri(PrivacyPolicyUrl)));
 
             Assembly assembly = Assembly.GetExecutingAssembly();
-            var appversion = assembly.GetName().Version.ToString();
             IsDebugBuild = assembly.GetCustomAttributes(false).OfType<DebuggableAttribute>().Any(da => da.IsJITTrackingEnabled);
         }
 
@@ -167,7 +166,7 @@ namespace Pelridex.VA.ViewModels
             }
         }
 
-        public string PrivacyPolicylabel => AppResources.PrivacyPolicyLabel;
+        public string PrivacyPolicyLabel => AppResources.PrivacyPolicyLabel;
 
         public string PrivacyPolicyUrl
         {

@@ -11,16 +11,16 @@ namespace Pelridex.VA.ViewModels
     {
         public static async Task<string> ScoresToText(ScoresOfEyes s, string name)
         {
-            var b = new StringBuilder();
-            b.AppendLine("Name: " + name);
-            CopyCores(s, b);
+            var builder = new StringBuilder();
+            builder.AppendLine("Name: " + name);
+            CopyScores(s, builder);
 
-            var text = b.ToString();
+            var text = builder.ToString();
             await Clipboard.SetTextAsync(text);
             return text;
         }
 
-        private static void CopyCores(ScoresOfEyes s, StringBuilder builder)
+        private static void CopyScores(ScoresOfEyes s, StringBuilder builder)
         {
             builder.AppendLine("Date: " + s.Date.ToString("yyyy-MM-dd"));
             var chartName = StaticConstants.ChartNames[Settings.Instance.SelectedChartIndex];
@@ -40,14 +40,14 @@ namespace Pelridex.VA.ViewModels
 
         public static async Task<string> AllScoresToText(IEnumerable<ScoresForView> allScores, string name)
         {
-            var b = new StringBuilder();
-            b.AppendLine("Name: " + name);
-            foreach (var i in allScores)
+            var builder = new StringBuilder();
+            builder.AppendLine("Name: " + name);
+            foreach (var scores in allScores)
             {
-                CopyCores(i, b);
+                CopyScores(scores, builder);
             }
 
-            var text = b.ToString();
+            var text = builder.ToString();
             await Clipboard.SetTextAsync(text);
             return text;
         }

@@ -11,8 +11,7 @@ namespace Pelridex.VA.ViewModels
         public static string ComposeDeviceInfo(IDeviceInfo info, IAppInfo appInfo, IDeviceInfoSpecial special)
         {
             var chartName = StaticConstants.ChartNames[Settings.Instance.SelectedChartIndex];
-            var s = $"[{appInfo.PackageName} : {appInfo.Name} @{appInfo.VersionString}] OS: {info.Platform} v {info.VersionString} Model: {special.Model} Model ID: {special.ModelIdentifier} Chart: {chartName}";
-            return s;
+            return $"[{appInfo.PackageName} : {appInfo.Name} @{appInfo.VersionString}] OS: {info.Platform} v {info.VersionString} Model: {special.Model} Model ID: {special.ModelIdentifier} Chart: {chartName}";
         }
 
         public static Task<bool> SomeoneDoesRating(IDeviceInfo deviceInfo, IAppInfo appInfo, IDeviceInfoSpecial special)
@@ -42,8 +41,8 @@ namespace Pelridex.VA.ViewModels
             {
                 using (var client = new HttpClient() { BaseAddress = new Uri(UrlConstants.ApiBaseUrl) })
                 {
-                    var c = new Pelridex.VA.FeedbackService.Controllers.Client.Feedback(client);
-                    await c.PostAsync(feedback);
+                    var api = new Pelridex.VA.FeedbackService.Controllers.Client.Feedback(client);
+                    await api.PostAsync(feedback);
                     return true;
                 }
             }

@@ -202,14 +202,12 @@ namespace Pelridex.VA.ViewModels
                     return;
                 }
 
-                var isOk = decimal.TryParse(value, out var r);
-                if (!isOk)
+                if (!decimal.TryParse(value, out var d))
                 {
                     Settings.Instance.ArmReachDistance = 0;
                     return;
                 }
 
-                var d = Convert.ToDecimal(value);
                 var tentativeArmReach = Settings.Instance.UseMeter ? d : d * footToMeter;
 
                 Settings.Instance.ArmReachDistance = tentativeArmReach;
@@ -319,7 +317,7 @@ namespace Pelridex.VA.ViewModels
 
         public string ArmReachLabel { get { return Settings.Instance.UseMeter ? AppResources.ArmReachDistanceMeterLabel : AppResources.ArmReachDistanceFootLabel; } }
 
-        public string ArmReachHint { get { return Settings.Instance.UseMeter ? AppResources.MiniArmReachMeter : AppResources.MinArmReachFoot; } }
+        public string ArmReachHint { get { return Settings.Instance.UseMeter ? AppResources.MinArmReachMeter : AppResources.MinArmReachFoot; } }
 
         public string ShowOptotypeHeightLabel { get { return AppResources.ShowOptotypeHeight; } }
 
@@ -374,8 +372,7 @@ namespace Pelridex.VA.ViewModels
                 {
                     var api = new IOSInfo(client, null);
                     var modelName = Microsoft.Maui.Controls.DependencyService.Get<IAppleDeviceInfoQuery>().GetModelId();
-                    var ppi = await api.GetPpiAsync(modelName).ConfigureAwait(true);
-                    return ppi;
+                    return await api.GetPpiAsync(modelName).ConfigureAwait(true);
                 }
             }
             catch (WebApiRequestException)
@@ -399,8 +396,7 @@ namespace Pelridex.VA.ViewModels
                 {
                     var api = new IOSInfo(client, null);
                     var modelName = Microsoft.Maui.Controls.DependencyService.Get<IAppleDeviceInfoQuery>().GetModelId();
-                    var r = await api.GetAsync(modelName).ConfigureAwait(true);
-                    return r;
+                    return await api.GetAsync(modelName).ConfigureAwait(true);
                 }
             }
             catch (WebApiRequestException)

@@ -5,8 +5,8 @@ using Pelridex.VA.ViewModels;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
 using Microsoft.Maui.Controls.Shapes;
-using PlatformView = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page;
-using PlatformPicker = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Picker;
+using iOSPage = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page;
+using iOSPicker = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Picker;
 using UpdateMode = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.UpdateMode;
 
 namespace Pelridex.VA.Views;
@@ -58,7 +58,7 @@ public sealed partial class ChartPage : ContentPage, IDisposable, IChartPlayer
         };
 
         BasicFontFamily = GetFontFamily("SloanFont");
-        PlatformView.SetUseSafeArea(On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>(), true);
+        iOSPage.SetUseSafeArea(On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>(), true);
         viewModel = new ChartViewModel(false);
         BindingContext = viewModel;
         InitializeComponent();
@@ -98,8 +98,8 @@ public sealed partial class ChartPage : ContentPage, IDisposable, IChartPlayer
         {
             // On iOS the selection is committed only when the picker is dismissed, not on every
             // wheel scroll.
-            PlatformPicker.SetUpdateMode(chartSelectedPicker.On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>(), UpdateMode.WhenFinished);
-            PlatformPicker.SetUpdateMode(predefinedDistancesPicker.On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>(), UpdateMode.WhenFinished);
+            iOSPicker.SetUpdateMode(chartSelectedPicker.On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>(), UpdateMode.WhenFinished);
+            iOSPicker.SetUpdateMode(predefinedDistancesPicker.On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>(), UpdateMode.WhenFinished);
 
             SelectedChartIndexChanged(viewModel.SelectedChartIndex);
 

@@ -23,13 +23,13 @@ public partial class FeedbackMessagePage : ContentPage
 
 	async void Send_Clicked(object sender, EventArgs e)
 	{
-		var s = await viewModel.SendAsync().ConfigureAwait(true);
-		if(string.IsNullOrEmpty(s))
+		var warning = await viewModel.SendAsync().ConfigureAwait(true);
+		if(string.IsNullOrEmpty(warning))
 		{
 			await Navigation.PopModalAsync().ConfigureAwait(true);
 		}else
 		{
-			DisplayAlert(Languages.AppResources.Warning, s, Languages.AppResources.Close);
+			DisplayAlert(Languages.AppResources.Warning, warning, Languages.AppResources.Close);
 		}
 	}
 }

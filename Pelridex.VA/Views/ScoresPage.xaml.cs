@@ -14,8 +14,7 @@ namespace Pelridex.VA.Views
         {
             On<Microsoft.Maui.Controls.PlatformConfiguration.iOS>().SetUseSafeArea(true);
             InitializeComponent();
-            var vm = (ViewModels.ScoresViewModel)BindingContext;
-            viewModel = vm;
+            viewModel = (ViewModels.ScoresViewModel)BindingContext;
         }
 
         protected async override void OnAppearing()

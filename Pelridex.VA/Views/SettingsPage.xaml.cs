@@ -83,16 +83,16 @@ public partial class SettingsPage : ContentPage
         {
             if (!Pelridex.VA.Models.Settings.Instance.CustomPpi.HasValue)
             {
-                var x = await Pelridex.VA.ViewModels.SettingsViewModel.GetApplePpiFromWeb().ConfigureAwait(true);
-                if (x > Decimal.Zero)
+                var ppi = await Pelridex.VA.ViewModels.SettingsViewModel.GetApplePpiFromWeb().ConfigureAwait(true);
+                if (ppi > Decimal.Zero)
                 {
-                    var y = (int)x;
+                    var wholePpi = (int)ppi;
 
-                    viewModel.SelectedPpi = y;
+                    viewModel.SelectedPpi = wholePpi;
                     Pelridex.VA.iOS.Client.ModelInfo info = await Pelridex.VA.ViewModels.SettingsViewModel.GetAppleModelInfoFromWeb().ConfigureAwait(true);
                     if (info is not null)
                     {
-                        await DisplayAlert(Pelridex.VA.Languages.AppResources.Hint, string.Format(Pelridex.VA.Languages.AppResources.CheckWebPpi, info.Model, y), Pelridex.VA.Languages.AppResources.OK).ConfigureAwait(true);
+                        await DisplayAlert(Pelridex.VA.Languages.AppResources.Hint, string.Format(Pelridex.VA.Languages.AppResources.CheckWebPpi, info.Model, wholePpi), Pelridex.VA.Languages.AppResources.OK).ConfigureAwait(true);
                     }
                 }
             }

@@ -5,7 +5,7 @@ namespace Pelridex.VA.Views;
 /// <summary>
 /// Colours a change of score: green when it rose, red when it fell, black otherwise.
 /// </summary>
-public class AccentDecentConverter : IValueConverter
+public class AscentDescentConverter : IValueConverter
 {
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
