@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content.PM;
+using Pelridex.VA.Operations;
 
 namespace Pelridex.VA.Droid
 {
@@ -8,7 +9,7 @@ namespace Pelridex.VA.Droid
     {
         protected override int GetProductType()
         {
-            return 1;
+            return ProductTypes.E;
         }
     }
 }

@@ -8,6 +8,7 @@ using Android.Runtime;
 using Android.OS;
 using Android.Util;
 using Pelridex.VA.Models;
+using Pelridex.VA.Operations;
 using Microsoft.Maui;
 using Microsoft.Maui.Storage;
 using DisplayInfo = Pelridex.VA.Models.DeviceDisplayInfo;
@@ -46,7 +47,7 @@ namespace Pelridex.VA.Droid
         /// <summary>
         /// One of ProductTypes; the main app shows every chart.
         /// </summary>
-        protected virtual int GetProductType() => -1;
+        protected virtual int GetProductType() => ProductTypes.Optotype;
 
         protected override void OnDestroy()
         {

@@ -1,5 +1,6 @@
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
+using Pelridex.VA.Operations;
 using System.Globalization;
 
 namespace Pelridex.VA.Models
@@ -101,7 +102,7 @@ namespace Pelridex.VA.Models
         /// <summary>
         /// One of ProductTypes, set by the app at start; not persisted.
         /// </summary>
-        public int ProductType { get; set; } = -1;
+        public int ProductType { get; set; } = ProductTypes.Optotype;
 
         public bool RatingDone { get; set; }
 

@@ -1,5 +1,6 @@
 using Pelridex.VA.Languages;
 using Pelridex.VA.Models;
+using Pelridex.VA.Operations;
 using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Input;
@@ -117,13 +118,13 @@ namespace Pelridex.VA.ViewModels
             {
                 switch (Settings.Instance.ProductType)
                 {
-                    case 0:
+                    case ProductTypes.Snellen:
                         return AppResources.AppName_Snellen;
-                    case 1:
+                    case ProductTypes.E:
                         return AppResources.AppName_E;
-                    case 2:
+                    case ProductTypes.LandoltC:
                         return AppResources.AppName_C;
-                    case 3:
+                    case ProductTypes.Etdrs:
                         return AppResources.AppName_Etdrs;
                     default:
                         return AppResources.AppName;
@@ -137,13 +138,13 @@ namespace Pelridex.VA.ViewModels
             {
                 switch (Settings.Instance.ProductType)
                 {
-                    case 0:
+                    case ProductTypes.Snellen:
                         return string.Format(AppResources.ProductInfo1, AppResources.AppName_Snellen);
-                    case 1:
+                    case ProductTypes.E:
                         return string.Format(AppResources.ProductInfo1, AppResources.AppName_E);
-                    case 2:
+                    case ProductTypes.LandoltC:
                         return string.Format(AppResources.ProductInfo1, AppResources.AppName_C);
-                    case 3:
+                    case ProductTypes.Etdrs:
                         return string.Format(AppResources.ProductInfo1, AppResources.AppName_Etdrs);
                     default:
                         return string.Format(AppResources.ProductInfo1, AllChartNames);
@@ -175,13 +176,13 @@ namespace Pelridex.VA.ViewModels
                 var genericPrivacy = UrlConstants.GetFullUrl(UrlConstants.PrivacyPolicy);
                 switch (Settings.Instance.ProductType)
                 {
-                    case 0:
+                    case ProductTypes.Snellen:
                         return UrlConstants.GetFullUrl(UrlConstants.PrivacyPolicySnellen);
-                    case 1:
+                    case ProductTypes.E:
                         return UrlConstants.GetFullUrl(UrlConstants.PrivacyPolicyE);
-                    case 2:
+                    case ProductTypes.LandoltC:
                         return genericPrivacy;
-                    case 3:
+                    case ProductTypes.Etdrs:
                         return genericPrivacy;
                     default:
                         return genericPrivacy;

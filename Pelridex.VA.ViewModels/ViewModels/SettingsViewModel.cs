@@ -3,6 +3,7 @@ using Pelridex.VA.FeedbackService.Controllers.Client;
 using Pelridex.VA.iOS.Client;
 using Pelridex.VA.Languages;
 using Pelridex.VA.Models;
+using Pelridex.VA.Operations;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -174,7 +175,7 @@ namespace Pelridex.VA.ViewModels
 
         public bool MultiOptotypeEnabled
         {
-            get { return Settings.Instance.ProductType == -1; }
+            get { return Settings.Instance.ProductType == ProductTypes.Optotype; }
         }
 
 
@@ -211,13 +212,13 @@ namespace Pelridex.VA.ViewModels
                 var tentativeArmReach = Settings.Instance.UseMeter ? d : d * footToMeter;
 
                 Settings.Instance.ArmReachDistance = tentativeArmReach;
-                if (tentativeArmReach < 0.5M)
+                if (tentativeArmReach < minArmReach)
                 {
-                    Settings.Instance.ArmReachDistance = 0.5M;
+                    Settings.Instance.ArmReachDistance = minArmReach;
                 }
-                else if (tentativeArmReach > 30M)
+                else if (tentativeArmReach > maxArmReach)
                 {
-                    Settings.Instance.ArmReachDistance = 30M;
+                    Settings.Instance.ArmReachDistance = maxArmReach;
                 }
 
             }

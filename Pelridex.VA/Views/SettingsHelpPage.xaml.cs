@@ -65,7 +65,7 @@ public partial class SettingsHelpPage : ContentPage
 	{
 		get
 		{
-			return Settings.Instance.ProductType == -1;
+			return Settings.Instance.ProductType == ProductTypes.Optotype;
 		}
 	}
 }
